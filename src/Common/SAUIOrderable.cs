@@ -1,0 +1,5 @@
+namespace com.torvinex.unityui {
+    public interface SAUIOrderable {
+        int UISortOrder { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.torvinex.unityui {
+    public enum SymbolModType {
+        NA,
+        Lock,
+        Unlock
+    }
+}

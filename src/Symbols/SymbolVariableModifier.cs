@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace com.torvinex.unityui
+{
+    [Serializable]
+    public class SymbolVariableModifier
+    {
+        public Component Component;
+        public string Field;
+        public SymbolModType Type;
+    }
+}

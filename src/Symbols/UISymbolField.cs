@@ -1,0 +1,9 @@
+using System;
+
+namespace com.torvinex.unityui
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class UISymbolField : SymbolVariable
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace com.torvinex.unityui {
+    [Obsolete]
+    public interface UISymbolLiveUpdatable {
+        [Obsolete("NO LONGER SUPPORTED, use SymbolPrePostSpawnable instead.")]
+        void OnSymbolUpdated();
+    }
+}
