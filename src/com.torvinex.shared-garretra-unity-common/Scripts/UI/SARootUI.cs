@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.torvinex.common;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -24,4 +24,10 @@ public static class SAUIExtensions
 		rt.offsetMin = offsetMin;
 		rt.offsetMax = offsetMax;
 	}
+
+	public static T AddMissingComponent<T>(this GameObject go) where T : Component
+	{
+		T existing = go.GetComponent<T>();
+		return existing != null ? existing : go.AddComponent<T>();
+	}
 }
