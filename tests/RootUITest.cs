@@ -4,6 +4,7 @@ using com.torvinex.unityui;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -20,20 +21,38 @@ namespace com.torvinex.unityui.Tests
         protected readonly GameObject assets = new GameObject("Assets");
         protected readonly SARootUI root;
         protected readonly EventSystem eventSystem;
+        protected readonly CanvasScaler scaler;
 
         protected RootUITest()
         {
             Screen.width = 1280;
             Screen.height = 720;
             assets.SetActive(false);
+            Object.DontDestroyOnLoad(assets);
             GameObject rootGo = new GameObject("RootUI");
             rootGo.SetActive(false);
             rootGo.AddComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
+            scaler = rootGo.AddComponent<CanvasScaler>();
             root = rootGo.AddComponent<SARootUI>();
             eventSystem = new GameObject("EventSystem", typeof(EventSystem)).GetComponent<EventSystem>();
             eventSystem.transform.SetParent(rootGo.transform, false);
+            BuildScene(rootGo);
             rootGo.SetActive(true);
             Engine.Frame(0);
+        }
+
+        /// <summary>What the scene sets on the root before it awakes.</summary>
+        protected virtual void BuildScene(GameObject rootGo)
+        {
+        }
+
+        /// <summary>Plays frames of a tenth of a second.</summary>
+        protected static void Play(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.1f)
+            {
+                Engine.Frame(0.1f);
+            }
         }
 
         /// <summary>A prefab: an asset outside the scene, under the inactive holder.</summary>
@@ -64,6 +83,7 @@ namespace com.torvinex.unityui.Tests
         public void Dispose()
         {
             Object.Destroy(root.gameObject);
+            Object.Destroy(assets);
             Engine.Frame(0);
             SceneManager.LoadScene("");
         }
@@ -104,6 +124,93 @@ namespace com.torvinex.unityui.Tests
             string log = CaptureLog(() => other.AddComponent<SARootUI>());
             Assert.Contains("missing reference to EventSystem", log);
             Object.Destroy(other);
+        }
+
+        [Fact]
+        public void SetDebugVisibleShowsOrHidesTheCanvas()
+        {
+            root.SetDebugVisible(false);
+            Assert.False(root.Canvas.enabled);
+            root.SetDebugVisible(true);
+            Assert.True(root.Canvas.enabled);
+        }
+
+        [Fact]
+        public void PrefabsAreInstantiatedOnTheirLayer()
+        {
+            GameObject prefab = Prefab("Item", typeof(SAUITouchPassthrough));
+            GameObject hud = root.AddPrefabToHud(prefab);
+            SAUITouchPassthrough onDialogs = root.AddPrefabToLayer(prefab.GetComponent<SAUITouchPassthrough>(), root.DialogLayer);
+            Assert.NotSame(prefab, hud);
+            Assert.Same(root.HudLayer, hud.transform.parent);
+            Assert.Same(root.DialogLayer, onDialogs.transform.parent);
+            Assert.Null(root.AddPrefabToUnderlay((GameObject)null));
+            Assert.Null(root.AddPrefabToHud((SAUITouchPassthrough)null));
+        }
+
+        [Fact]
+        public void ScreenConfigMatchingTheOrientationIsApplied()
+        {
+            Screen.orientation = ScreenOrientation.Portrait;
+            SAUIScreenConfig landscape = new SAUIScreenConfig { ScreenOrientations = new[] { ScreenOrientation.LandscapeLeft }, Offset = new RectOffset(1, 1, 1, 1) };
+            SAUIScreenConfig portrait = new SAUIScreenConfig { ScreenOrientations = new[] { ScreenOrientation.Portrait }, Offset = new RectOffset(10, 20, 30, 40), ScalerMatchWidthOrHeight = 1.5f };
+            root.SetScreenConfig(new[] { landscape, portrait });
+            Assert.Same(portrait, root.CurrentScreenConfig);
+            Assert.Equal(new Vector2(10, 40), root.HudLayer.offsetMin);
+            Assert.Equal(new Vector2(-20, -30), root.DialogLayer.offsetMax);
+            Assert.Equal(Vector2.zero, root.BottomLayer.offsetMin);
+            Assert.Equal(1f, scaler.matchWidthOrHeight);
+
+            Screen.orientation = ScreenOrientation.LandscapeRight;
+            root.SetScreenConfig(new[] { landscape });
+            Assert.Same(portrait, root.CurrentScreenConfig);
+            Assert.Equal(new Vector2(10, 40), root.HudLayer.offsetMin);
+        }
+
+        [Fact]
+        public void InteractionIsLockedUntilTheLastLockIsReleased()
+        {
+            var first = root.LockInteraction();
+            var second = root.LockInteraction();
+            first.Release();
+            Assert.True(root.InteractionLocked);
+            Assert.False(eventSystem.enabled);
+            second.Release();
+            Assert.False(root.InteractionLocked);
+            Assert.True(eventSystem.enabled);
+        }
+
+        [Fact]
+        public void SceneUnloadRemovesLayerChildrenButPersistedOnes()
+        {
+            SceneManager.scenesInBuild.Clear();
+            SceneManager.scenesInBuild.AddRange(new[] { "Menu", "Game" });
+            SceneManager.LoadScene("Preview");
+            GameObject item = root.AddPrefabToUnderlay(Prefab("Item"));
+            GameObject kept = root.AddPrefabToHud(Prefab("Kept", typeof(SAUISceneLoadPersisted)));
+
+            string log = CaptureLog(() => SceneManager.LoadScene("Menu"));
+            Engine.Frame(0);
+            Assert.Contains("[UI] SARootUI.OnSceneUnloaded ignored because scene (Preview@-1)", log);
+            Assert.True(item);
+
+            SceneManager.LoadScene("Game");
+            Engine.Frame(0);
+            Assert.False(item);
+            Assert.Same(root.HudLayer, kept.transform.parent);
+        }
+
+        [Fact]
+        public void SelectedObjectIsInputActivityUnlessUnderTouchPassthrough()
+        {
+            Assert.False(root.HasInputActivity());
+            GameObject passthrough = root.AddPrefabToHud(Prefab("Passthrough", typeof(SAUITouchPassthrough)));
+            GameObject button = root.AddPrefabToHud(Prefab("Button"));
+            eventSystem.SetSelectedGameObject(button);
+            Assert.True(root.HasInputActivity(true));
+            button.transform.SetParent(passthrough.transform, false);
+            Assert.True(root.HasInputActivity());
+            Assert.False(root.HasInputActivity(true));
         }
     }
 }
