@@ -139,10 +139,7 @@ namespace com.torvinex.unityui
 
 		protected virtual void MoveCurrentDialogToQueue (SABaseDialog.QueueBehaviours queueBehaviour)
 		{
-			if (queueBehaviour == SABaseDialog.QueueBehaviours.Default || queueBehaviour == SABaseDialog.QueueBehaviours.QueueShowCurrent)
-			{
-				queuedDialogs.Add (currentDialog);
-			}
+			queuedDialogs.Add (currentDialog);
 			for (int i = queuedDialogs.Count - 1; i >= 0; --i)
 			{
 				SABaseDialog sabd = queuedDialogs[i];
