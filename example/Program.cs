@@ -113,6 +113,40 @@ static class Program
         SceneManager.LoadScene("Game");
         Engine.Frame(0.016f);
         Console.WriteLine("  after: Bottom: " + Children(root.BottomLayer) + "; Huds: " + Children(root.HudLayer) + "; Dialogs: " + Children(root.DialogLayer));
+        Console.WriteLine("7. Symbols (in the editor, not playing)");
+        Application.isEditor = true;
+        Application.isPlaying = false;
+        GameObject symbol = Prefab("StarBadge", typeof(SymbolDefinition), typeof(UILockedSizeSymbol), typeof(Badge), typeof(CanvasGroup));
+        symbol.GetComponent<RectTransform>().sizeDelta = new Vector2(240, 80);
+        symbol.GetComponent<UILockedSizeSymbol>().LockWidth = true;
+        symbol.GetComponent<Badge>().Caption = "New";
+        symbol.GetComponent<Badge>().Stars = 3;
+        Prefab("Icon").transform.SetParent(symbol.transform, false);
+        Resources.Register("StarBadge", symbol);
+        GameObject referenceGo = root.AddPrefabToHud(Prefab("BadgeReference", typeof(SymbolReference)));
+        referenceGo.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
+        SymbolReference reference = referenceGo.GetComponent<SymbolReference>();
+        reference.SymbolName = "StarBadge";
+        reference.Spawn();
+        Console.WriteLine("  spawned: size " + referenceGo.GetComponent<RectTransform>().sizeDelta + ", components " + string.Join(", ", reference.spawnedComponents.ConvertAll(c => c.GetType().Name)));
+        referenceGo.GetComponent<Badge>().Caption = "Gold";
+        symbol.GetComponent<Badge>().Stars = 5;
+        reference.Spawn();
+        Engine.Frame(0.016f);
+        Badge badge = referenceGo.GetComponent<Badge>();
+        Console.WriteLine("  respawned after the reference set Caption \"Gold\" and the definition set Stars 5: Caption \"" + badge.Caption + "\", Stars " + badge.Stars);
+        Console.WriteLine("  children: " + Children(referenceGo.transform) + ", hide flags " + referenceGo.transform.GetChild(0).hideFlags + ", components hidden " + reference.NumComponentsHidden);
+        reference.SymbolName = "Missing";
+        reference.Spawn();
+        Console.WriteLine("  after spawning \"Missing\": Caption \"" + referenceGo.GetComponent<Badge>().Caption + "\", children: " + Children(referenceGo.transform));
+    }
+
+    // The game's own component that a symbol carries: its caption is a symbol variable.
+    class Badge : MonoBehaviour
+    {
+        [UISymbolField]
+        public string Caption;
+        public int Stars;
     }
 
     static GameObject Prefab(string name, params Type[] components)

@@ -85,6 +85,8 @@ namespace com.torvinex.unityui.Tests
             Object.Destroy(root.gameObject);
             Object.Destroy(assets);
             Engine.Frame(0);
+            Application.isEditor = false;
+            Application.isPlaying = true;
             SceneManager.LoadScene("");
         }
     }

@@ -95,6 +95,83 @@ namespace com.torvinex.unityui
             }
         }
 
+        /// <summary>
+        /// Spawns the symbol named by SymbolName: its children replace those of an earlier spawn and its
+        /// non-core components are copied onto this object. Fields take the definition's values, except the
+        /// symbol variables of a component kept from an earlier spawn; a modifier locks or unlocks a field.
+        /// </summary>
+        public void Spawn()
+        {
+            SymbolDefinition definition = Resources.Load<SymbolDefinition>(SymbolName);
+            if (definition == null)
+            {
+                Debug.LogError("SymbolReference: no symbol named " + SymbolName);
+                return;
+            }
+
+            var preSpawnData = new Dictionary<SymbolPrePostSpawnable, object>();
+            foreach (SymbolPrePostSpawnable spawnable in GetComponents<SymbolPrePostSpawnable>())
+            {
+                preSpawnData[spawnable] = spawnable.PreSpawnSymbol();
+            }
+
+            GameObject instance = Instantiate(definition.gameObject);
+            for (int i = transform.childCount - 1; i >= 0; --i)
+            {
+                Destroy(transform.GetChild(i).gameObject);
+            }
+            while (instance.transform.childCount > 0)
+            {
+                instance.transform.GetChild(0).SetParent(transform, false);
+            }
+
+            List<Component> previous = spawnedComponents ?? new List<Component>();
+            List<SymbolVariableModifier> modifiers = instance.GetComponent<SymbolDefinition>().Modifiers;
+            spawnedComponents = new List<Component>();
+            foreach (Component source in instance.GetComponents<Component>())
+            {
+                if (SymbolUtils.IsCoreSymbolComponent(source))
+                {
+                    continue;
+                }
+                Component target = previous.Find(c => c != null && c.GetType() == source.GetType());
+                bool reused = target != null;
+                previous.Remove(target);
+                if (!reused)
+                {
+                    target = gameObject.AddComponent(source.GetType());
+                }
+                foreach (FieldInfo field in source.GetType().GetFields(SymbolUtils.VariableBindingFlags))
+                {
+                    if (field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
+                    {
+                        continue;
+                    }
+                    SymbolVariableModifier modifier = modifiers.Find(m => m.Component == source && m.Field == field.Name);
+                    SymbolModType modType = modifier != null ? modifier.Type : SymbolModType.NA;
+                    if (!reused || modType == SymbolModType.Lock || (modType != SymbolModType.Unlock && !SymbolUtils.IsSymbolVariable(field)))
+                    {
+                        field.SetValue(target, field.GetValue(source));
+                    }
+                }
+                spawnedComponents.Add(target);
+            }
+            previous.ForEach(Destroy);
+
+            foreach (SymbolPrePostSpawnable spawnable in GetComponents<SymbolPrePostSpawnable>())
+            {
+                object data;
+                preSpawnData.TryGetValue(spawnable, out data);
+                spawnable.PostSpawnSymbol(data, instance);
+            }
+            Destroy(instance);
+            foreach (SymbolPrePostSpawnable spawnable in GetComponents<SymbolPrePostSpawnable>())
+            {
+                spawnable.OnSymbolSpawned();
+            }
+            LockChildren();
+        }
+
         private void SetChildHideFlags(HideFlags flags)
         {
             if (Application.isEditor)

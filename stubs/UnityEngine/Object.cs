@@ -136,7 +136,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false))
+            if (value != null && !(value is string) && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false))
             {
                 object copy = Activator.CreateInstance(value.GetType());
                 CopyFields(value, copy, typeof(object), map);
