@@ -46,6 +46,9 @@ namespace com.torvinex.unityui.Tests
             Assert.Equal(1, reference.transform.childCount);
             Assert.Equal(HideFlags.HideInHierarchy | HideFlags.HideInInspector | HideFlags.NotEditable, reference.transform.GetChild(0).hideFlags);
             Assert.Equal(1, reference.NumComponentsHidden);
+            reference.UnlockChildren();
+            Assert.Equal(HideFlags.None, reference.transform.GetChild(0).hideFlags);
+            Assert.Equal(0, reference.NumComponentsHidden);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,15 +7,29 @@ namespace com.torvinex.unityui.Tests
 {
     public class TransitionsTests : RootUITest
     {
+        private class Waiter : MonoBehaviour
+        {
+            public bool Done;
+
+            public IEnumerator Wait(Coroutine coroutine)
+            {
+                yield return coroutine;
+                Done = true;
+            }
+        }
+
         [Fact]
         public void FallbackTransitionStaysWhileLockedThenFadesOutAndIsDestroyed()
         {
             bool fadedOut = false;
             SAUITransitionLock loading = root.Transitions.Show().SetOnFadedOut(() => fadedOut = true);
             SAUITransition transition = root.TransitionLayer.GetComponentInChildren<SAUIDefaultTransition>();
+            Waiter waiter = new GameObject("Waiter", typeof(Waiter)).GetComponent<Waiter>();
+            waiter.StartCoroutine(waiter.Wait(loading.WaitForFadeOut()));
             Play(2);
             Assert.Equal(SAUITranstionState.FadedIn, root.Transitions.State);
             Assert.False(eventSystem.enabled);
+            Assert.False(waiter.Done);
 
             loading.Release();
             Engine.Frame(0.04f);
@@ -22,6 +37,7 @@ namespace com.torvinex.unityui.Tests
             Play(1);
             Assert.True(root.Transitions.FadedOut);
             Assert.True(fadedOut);
+            Assert.True(waiter.Done);
             Assert.False(transition);
             Assert.True(eventSystem.enabled);
         }
