@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using com.torvinex.unityui;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -42,11 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
-
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             bool wasActive = gameObject.activeInHierarchy;

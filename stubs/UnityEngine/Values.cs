@@ -92,8 +92,6 @@ namespace UnityEngine
             this.top = top;
             this.bottom = bottom;
         }
-
-        public override string ToString() { return string.Format("(left:{0} right:{1} top:{2} bottom:{3})", left, right, top, bottom); }
     }
 
     public static class Mathf
