@@ -41,6 +41,7 @@ namespace com.torvinex.unityui.Tests
             Assert.True(background.activeSelf);
             Assert.Same(b, dialogs.CurrentDialog);
             Assert.True(dialogs.ContainsDialog(dialog => dialog == a));
+            Assert.False(dialogs.ContainsDialog(dialog => dialog.IsClosed));
 
             background.GetComponent<Button>().onClick.Invoke();
             Engine.Frame(0);

@@ -139,7 +139,10 @@ namespace com.torvinex.unityui
 
 		protected virtual void MoveCurrentDialogToQueue (SABaseDialog.QueueBehaviours queueBehaviour)
 		{
-			queuedDialogs.Add (currentDialog);
+			if (currentDialog)
+			{
+				queuedDialogs.Add (currentDialog);
+			}
 			for (int i = queuedDialogs.Count - 1; i >= 0; --i)
 			{
 				SABaseDialog sabd = queuedDialogs[i];
