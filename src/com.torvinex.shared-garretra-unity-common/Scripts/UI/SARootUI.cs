@@ -186,7 +186,7 @@ namespace com.torvinex.unityui
       {
         return null;
       }
-      GameObject inst = Instantiate(prefab) as GameObject;
+      GameObject inst = Instantiate(prefab);
       inst.transform.SetParent(layer, false);
 
       return inst;

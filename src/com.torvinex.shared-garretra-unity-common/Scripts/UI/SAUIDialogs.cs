@@ -61,7 +61,7 @@ namespace com.torvinex.unityui
 			{
 				return null;
 			}
-			GameObject inst = Instantiate (prefab) as GameObject;
+			GameObject inst = Instantiate (prefab);
 			return AddDialog (inst);
 		}
 
