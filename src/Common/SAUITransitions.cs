@@ -137,8 +137,7 @@ namespace com.torvinex.unityui
 
         public void AddFakeProgress()
         {
-            float deltaTime = Time.deltaTime;
-            Progress = Progress + Mathf.Min(0.25f, 1 - Progress) * deltaTime;
+            Progress = Progress + Mathf.Min(0.25f, 1 - Progress) * Time.deltaTime;
         }
 
         public virtual void FastForward()

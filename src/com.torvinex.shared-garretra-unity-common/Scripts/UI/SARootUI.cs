@@ -287,8 +287,7 @@ namespace com.torvinex.unityui
 
     public static Vector3 ScreenToUIWorldPosition(Vector2 screenPos)
     {
-      Ray ray = RectTransformUtility.ScreenPointToRay(null, screenPos);
-      return ray.origin;
+      return RectTransformUtility.ScreenPointToRay(null, screenPos).origin;
     }
 
     public bool InteractionLocked { 

@@ -77,8 +77,7 @@ namespace com.torvinex.unityui
 				OnFirstDialogQueue ();
 			}
 
-			var xform = go.transform;
-			xform.SetParent (rootUi.DialogLayer, false);
+			go.transform.SetParent (rootUi.DialogLayer, false);
 			HasDialog = true;
 			var sabd = go.GetComponent<SABaseDialog> ();
 			if (sabd == null)
