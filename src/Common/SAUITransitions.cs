@@ -62,9 +62,9 @@ namespace com.torvinex.unityui
         public Action<T> ShowUntil<T>(Action<T> callback, String name = null)
         {
             SAUITransitionLock lockObj = this.Show(name);
-            return (wrappedCallback) =>
+            return (result) =>
             {
-                callback(wrappedCallback);
+                callback(result);
                 lockObj.Release();
             };
         }

@@ -218,12 +218,12 @@ namespace com.torvinex.unityui
 
     private bool CheckRealSceneFromBuildAndNotUnityBug(Scene scene)
     {
-      bool fromBuilding = scene.buildIndex != -1;
-      if (!fromBuilding)
+      bool fromBuild = scene.buildIndex != -1;
+      if (!fromBuild)
       {
         Logger.WarnCh("UI", "SARootUI.OnSceneUnloaded ignored because scene (", scene.name, "@", scene.buildIndex, ") was not from project. This is a workaround for a Unity Editor bug.");
       }
-      return fromBuilding;
+      return fromBuild;
     }
 
     public virtual void RemoveLayerElements(bool keepScenePersisted)
